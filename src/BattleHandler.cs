@@ -43,8 +43,9 @@ public class BattleHandler : MonoBehaviour
         // alive is the same list object as game.people, so removing from alive also shrinks
         // game.people.
         alive = game.people;
-        game.player.StartGame();
+        // The rounds start first, so that a battle event at the start pauses them too.
         StartRound();
+        game.player.StartGame();
     }
 
     void Update()
@@ -63,7 +64,9 @@ public class BattleHandler : MonoBehaviour
     }
     void RoundSelector()
     {
-        // With no rivals left the player wins outright.
+        // Rivals that the player killed since the last round are pruned first, so only living
+        // rivals are drawn. With no rivals left the player wins outright.
+        alive.RemoveAll(p => dead.Contains(p));
         if (alive.Count == 0)
         {
             game.Endbattle(true); return;
@@ -102,8 +105,7 @@ public class BattleHandler : MonoBehaviour
             }
         }
 
-        // Dead rivals are pruned only after a round has run, so a rival killed this round can
-        // still be drawn until this point.
+        // Rivals killed in this round are pruned once it has run.
         foreach (Person p in dead)
         {
             if (alive.Contains(p))

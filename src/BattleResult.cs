@@ -41,7 +41,7 @@ public class BattleResult : MonoBehaviour
     public Text player2Text;
 
     Person curP;
-    public void ShowResult(Person enemy, bool playerWin, int d, int battleType)
+    public void ShowResult(Person enemy, bool playerWin, int d = 0, int battleType = 0)
     {
         // curP must be set before SetStatBar, which reads the rival's stats from it.
         curP = enemy;

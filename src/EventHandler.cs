@@ -13,7 +13,7 @@ public class EventHandler : MonoBehaviour
     /// New entries go to the top of their box; the layout is rebuilt at once so the list
     /// repositions in the same frame.
     /// </summary>
-    public void AddEvent(string eventMessage, bool global)
+    public void AddEvent(string eventMessage, bool global = false)
     {
         if (global)
         {

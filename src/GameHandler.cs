@@ -78,8 +78,8 @@ public class GameHandler : MonoBehaviour
         }
         else
         {
-            // The total shown counts rivals only, while the position counts the player too.
-            positionText.text = ("You placed " + battle.GetPosition() + "/" + battle.allPeople.Length + "!");
+            // Both the position and the total count the player too, as the "Left" count does.
+            positionText.text = ("You placed " + battle.GetPosition() + "/" + (battle.allPeople.Length + 1) + "!");
         }
 
         int killXp = 0;
@@ -104,6 +104,9 @@ public class GameHandler : MonoBehaviour
         }
         // LevelUp runs after the XP is added.
         stats.LevelUp();
+        // The player's events end with the match, and no battle result stays open into the next.
+        player.CancelInvoke("DoEvent");
+        player.battleResult.battleResultPanel.SetActive(false);
         endBattlePanel.SetActive(true);
         endBattlePanel.GetComponent<Animator>().Play("GameFinishScreen");
     }
@@ -124,6 +127,8 @@ public class GameHandler : MonoBehaviour
         player.curHp = 100;
         player.battles = 0;
         player.items.Clear();
+        // The rivals' pending round ends with the match.
+        battle.CancelInvoke("RoundSelector");
 
         foreach(GameObject p in personGenerator.generatedObjects)
         {

@@ -27,12 +27,12 @@ public class ItemSelector : MonoBehaviour
 
     /// <summary>
     /// Removing from game.items also removes the item from the generator's list, since both are the
-    /// same list.
+    /// same list. The clicked item is a display copy, so the pool's item is found by its id.
     /// </summary>
     public void SelectItem(Item i)
     {
         game.player.GiveItem(i);
-        game.items.Remove(i);
+        game.items.RemoveAll(item => item.id == i.id);
         game.player.FinishEvent();
     }
 }

@@ -237,7 +237,7 @@ public class PlayerHandler : MonoBehaviour
         ///get the person to damage.
         Person target = Target();
 
-        // Uses the opponent's GetDefence here, but the damage below uses the raw defence field.
+        // The opponent's defence counts its item bonus, here and in the damage below.
         if (strength + (bonusStrength) > target.GetDefence())
         {
 
@@ -249,9 +249,8 @@ public class PlayerHandler : MonoBehaviour
 
         // Damage is the opponent's defence minus the player's strength, e.g. 30 - 25 = 5; zero or
         // negative values are ignored by DamagePlayer.
-        int damage = target.defence - (strength + bonusStrength);
-        Debug.Log("Damage = " + target.defence + " - (" + (strength + bonusStrength) + ") = " + damage);
-        DamagePlayer(damage);
+        int damage = target.GetDefence() - (strength + bonusStrength);
+        Debug.Log("Damage = " + target.GetDefence() + " - (" + (strength + bonusStrength) + ") = " + damage);
         battleResult.ShowResult(target, false,damage);
     }
 
@@ -266,10 +265,9 @@ public class PlayerHandler : MonoBehaviour
             return;
         }
 
-        int damage = target.strength - (defence + bonusDefence);
+        int damage = target.GetStrength() - (defence + bonusDefence);
         Debug.Log("damage = " + damage);
         battleResult.ShowResult(target, false,damage,1);
-        DamagePlayer(damage);
     }
 
     public void ChooseRun()
@@ -283,7 +281,6 @@ public class PlayerHandler : MonoBehaviour
         }
 
         int damage = target.strength - (agility + bonusAgility);
-        DamagePlayer(damage);
         battleResult.ShowResult(target, false, damage, 2);
     }
 
