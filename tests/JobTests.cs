@@ -123,6 +123,7 @@ public class JobTests : SceneTest
         Do("click easy");
         WaitFor("itemSelectionPanel");
         Item offered = game.ItemSelector.item2;
+        Assert.Equal(3, Count(Show("itemSelectionPanel"), "^    statBonusText \"(\\+\\d+ (Str|Def|Agi|Smt))+\"$"));
         Assert.Contains("statBonusText \"" + offered.bonusString() + "\"", Show("item2"));
         int pool = game.items.Count;
 
@@ -202,6 +203,8 @@ public class JobTests : SceneTest
         }
         Assert.Equal((1, 1, 0), (PlayerPrefs.GetInt("matchesPlayed"), PlayerPrefs.GetInt("curXp"), PlayerPrefs.GetInt("wins")));
         Assert.Equal(1, Statistic("matchesPlayed"));
+        Do("wait 20");
+        Assert.False(Shown("doBattlePanel") || Shown("itemSelectionPanel"));
 
         Assert.Contains("menuXpText \"XP: 1/10\"", Do("click continue", "wait 30", "show mainPanel"));
         Assert.False(Shown("battlePanel"));
