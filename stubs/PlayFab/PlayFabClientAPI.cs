@@ -61,6 +61,10 @@ namespace PlayFab
             TResult result;
             try
             {
+                if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(FilePath))))
+                {
+                    throw new DirectoryNotFoundException("No folder for " + FilePath);
+                }
                 List<Account> accounts = File.Exists(FilePath) ? JsonSerializer.Deserialize<List<Account>>(File.ReadAllText(FilePath)) : new List<Account>();
                 if (needsPlayer && !accounts.Exists(a => a.PlayFabId == signedIn))
                 {

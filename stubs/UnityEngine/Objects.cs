@@ -159,7 +159,7 @@ namespace UnityEngine
             Component c = Attach((Component)Activator.CreateInstance(type));
             if (c is MonoBehaviour script)
             {
-                foreach (FieldInfo f in type.GetFields().Where(f => f.GetValue(c) == null))
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => f.GetValue(c) == null))
                 {
                     if (f.FieldType.IsArray)
                     {

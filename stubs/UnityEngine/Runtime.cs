@@ -11,6 +11,7 @@ namespace UnityEngine
 {
     public static class Random
     {
+        const int Steps = 1 << 24;
         static System.Random generator = new System.Random();
 
         public static void InitState(int seed) => generator = new System.Random(seed);
@@ -23,7 +24,7 @@ namespace UnityEngine
         /// <summary>
         /// Both ends are in.
         /// </summary>
-        public static float Range(float min, float max) => min + (float)(generator.Next(0, 1 << 24) / (double)((1 << 24) - 1)) * (max - min);
+        public static float Range(float min, float max) => min + (max - min) * generator.Next(0, Steps + 1) / Steps;
     }
 
     public static class Time
