@@ -76,16 +76,12 @@ public class BattleHandler : MonoBehaviour
         Person personRandomSelected = alive[personToSelect];
         // Once items run out only duels remain, and with one rival left nothing is scheduled, so
         // the round loop stops here.
-        if (game.items.Count == 0)
+        if (game.items.Count == 0 && alive.Count < 2)
         {
-            if (alive.Count > 1)
-            {
-                BattleRound(personRandomSelected);
-            }
             return;
         }
 
-        int roundChoice = Random.Range(0, 2);
+        int roundChoice = game.items.Count == 0 ? 1 : Random.Range(0, 2);
         if(roundChoice == 0)
         {
             ItemRound(personRandomSelected);

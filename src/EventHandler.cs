@@ -35,11 +35,10 @@ public class EventHandler : MonoBehaviour
 
     public void ClearPanels()
     {
-        // Entries are destroyed but stay in eventObjects, so the list keeps growing across
-        // matches.
         foreach (GameObject e in eventObjects)
         {
             Destroy(e);
         }
+        eventObjects.Clear();
     }
 }

@@ -104,8 +104,11 @@ public class GameHandler : MonoBehaviour
         }
         // LevelUp runs after the XP is added.
         stats.LevelUp();
-        // The player's events end with the match, and no battle result stays open into the next.
+        // The player's events and the rivals' rounds end with the match, and no battle or battle
+        // result stays open into the next.
         player.CancelInvoke("DoEvent");
+        battle.CancelInvoke("RoundSelector");
+        player.doBattlePanel.SetActive(false);
         player.battleResult.battleResultPanel.SetActive(false);
         endBattlePanel.SetActive(true);
         endBattlePanel.GetComponent<Animator>().Play("GameFinishScreen");
@@ -138,6 +141,9 @@ public class GameHandler : MonoBehaviour
         {
             Destroy(i);
         }
+        personGenerator.generatedObjects.Clear();
+        itemGenerator.generatedObjects.Clear();
+        battle.dead.Clear();
 
         events.ClearPanels();
         Debug.Log("Reset");

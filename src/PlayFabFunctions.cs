@@ -223,7 +223,11 @@ public class PlayFabFunctions : MonoBehaviour
     {
         leaderboardList = leaderboard.Leaderboard.ToArray();
         Debug.Log("Created Leaderboard");
-        GetPlayerOneInfo();
+        // An empty leaderboard has no top player to show.
+        if (leaderboardList.Length > 0)
+        {
+            GetPlayerOneInfo();
+        }
     }
 
     /// <summary>

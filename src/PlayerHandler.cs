@@ -148,6 +148,13 @@ public class PlayerHandler : MonoBehaviour
     /// </summary>
     public void DoEvent()
     {
+        // A battle left unanswered stays open, and the rounds paused, until the player answers it:
+        // no new event replaces it, and the next one is only put off.
+        if (doBattlePanel.activeSelf)
+        {
+            Invoke("DoEvent", eventTimer);
+            return;
+        }
         int randType = UnityEngine.Random.Range(0, 2);
 
         if (randType == 0)///item
@@ -273,10 +280,11 @@ public class PlayerHandler : MonoBehaviour
     public void ChooseRun()
     {
         Person target = Target();
-        // A successful escape adds an event line but shows no battle result.
+        // A successful escape adds an event line and ends the event, but shows no battle result.
         if (agility + (bonusAgility) > target.GetAgility())
         {
             game.events.AddEvent("YOU managed to escape succesfully!");
+            FinishEvent();
             return;
         }
 

@@ -114,6 +114,13 @@ public class JobTests : SceneTest
         int left = int.Parse(Show("leftText").Split('"', '/')[1]);
         Assert.InRange(left, 2, 48);
         Assert.Equal(50 - left, Count(Show("personList"), "^    deathCross"));
+
+        game.items.Clear();
+        for (int i = 0; i < 600 && !Show("leftText").Contains("\"2/50"); i++)
+        {
+            Answer();
+        }
+        Assert.Contains("leftText \"2/50 Left\"", Show("leftText"));
     }
 
     [Fact]
@@ -145,7 +152,9 @@ public class JobTests : SceneTest
         Do("click easy");
         WaitFor("doBattlePanel");
         string rounds = Show("globalBox") + Show("leftText");
-        Assert.Equal(rounds, Do("wait 8", "show globalBox", "show leftText"));
+        Assert.Equal(rounds, Do("wait 25", "show globalBox", "show leftText"));
+        Assert.False(Shown("itemSelectionPanel"));
+        Assert.Equal(1, game.player.battles);
 
         Rivals(30, 5, 40, 10);
         string result = Do("click attack", "show battleResultPanel");

@@ -63,8 +63,8 @@ public class RuleTests : SceneTest
         WaitFor("doBattlePanel");
         Rivals(30, 0, 0);
         Assert.Contains("YOU managed to escape succesfully!", Do("click run", "show playerBox"));
-        Assert.False(Shown("battleResultPanel"));
-        Assert.True(Shown("doBattlePanel"));
+        Assert.False(Shown("battleResultPanel") || Shown("doBattlePanel"));
+        Assert.True(Shown("idlePanel"));
     }
 
     [Fact]
@@ -86,23 +86,26 @@ public class RuleTests : SceneTest
     }
 
     [Fact]
-    public void LastRival_BeatenWinsTheMatchBeatingThePlayerEndsItClosingTheResult()
+    public void LastRival_BeatenWinsTheMatchOnceBeatingThePlayerEndsItClosingTheBattle()
     {
+        void LastRival(int stats)
+        {
+            WaitFor("doBattlePanel");
+            game.battle.alive.RemoveRange(1, game.battle.alive.Count - 1);
+            game.battle.alive[0].lastPerson = true;
+            Rivals(stats, stats, stats);
+        }
         NewPlayer();
         Do("click easy");
-        Person last = game.battle.alive[0];
-        last.lastPerson = true;
-        game.player.battleResult.ShowResult(last, false, 500);
-        Assert.Contains("positionText \"You placed", Show("endBattlePanel"));
-        Assert.False(Shown("battleResultPanel"));
+        LastRival(300);
+        Assert.Contains("positionText \"You placed 2/50!\"", Do("click attack", "show endBattlePanel"));
+        Assert.False(Shown("battleResultPanel") || Shown("doBattlePanel"));
         Assert.Equal(0, PlayerPrefs.GetInt("wins"));
 
         Do("click continue", "click easy");
-        last = game.battle.alive[0];
-        last.lastPerson = true;
-        game.player.battleResult.ShowResult(last, true);
-        Assert.Contains("positionText \"You win!\"", Show("endBattlePanel"));
-        Assert.Equal(1, PlayerPrefs.GetInt("wins"));
+        LastRival(0);
+        Assert.Contains("positionText \"You win!\"", Do("click attack", "wait 12", "show endBattlePanel"));
+        Assert.Equal((1, 2), (PlayerPrefs.GetInt("wins"), PlayerPrefs.GetInt("matchesPlayed")));
     }
 
     [Fact]

@@ -93,10 +93,11 @@ public abstract class SceneTest : IDisposable
     }
 
     /// <summary>
-    /// Answers an open event (the first item; defend; continue), or else waits a second.
+    /// Answers what shows on top (a battle result: continue; an item event: the first item; a
+    /// battle event: defend), or else waits a second.
     /// </summary>
     protected void Answer() =>
-        Do(Shown("itemSelectionPanel") ? "click item1" : Shown("doBattlePanel") ? "click defend" : Shown("battleResultPanel") ? "click continue" : "wait 1");
+        Do(Shown("battleResultPanel") ? "click continue" : Shown("itemSelectionPanel") ? "click item1" : Shown("doBattlePanel") ? "click defend" : "wait 1");
 
     /// <summary>
     /// Sets every living rival's base stats, and the same item bonus on each.
