@@ -4,7 +4,8 @@ using UnityEngine;
 /// Opens the given URL through the platform handler.
 /// </summary>
 public class OpenURL : MonoBehaviour
-{public void Open(string url)
+{
+    public void Open(string url)
     {
         Application.OpenURL(url);
     }

@@ -367,5 +367,5 @@ public class PlayerHandler : MonoBehaviour
         battlePanelAgiText.text = (agility + bonusAgility).ToString();
 
     }
+    #endregion
 }
-#endregion
