@@ -82,14 +82,11 @@ public class GameHandler : MonoBehaviour
             positionText.text = ("You placed " + battle.GetPosition() + "/" + (battle.allPeople.Length + 1) + "!");
         }
 
-        int killXp = 0;
-        int itemXp = 0;
-        int battleXp = 0;
         // Integer division rounds down: with multiplier 3, 7 items give 1*3 = 3 XP and 5 battles
         // give 2*3 = 6 XP.
-        killXp = player.kills * xpMultiplier;
-        itemXp = (player.items.Count / 4) * xpMultiplier;
-        battleXp = (player.battles / 2) * xpMultiplier;
+        int killXp = player.kills * xpMultiplier;
+        int itemXp = (player.items.Count / 4) * xpMultiplier;
+        int battleXp = (player.battles / 2) * xpMultiplier;
         int totalXp = killXp + itemXp + battleXp;
         killsText.text = "Kills: " + player.kills + "(+" + killXp +")";
         itemsText.text = "Items: " + player.items.Count + "(+" + itemXp + ")";

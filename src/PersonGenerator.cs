@@ -115,8 +115,7 @@ public class PersonGenerator : MonoBehaviour
 
     int GenNum(int min, int max)
     {
-        int gen = Random.Range(min, max);
-        return gen;
+        return Random.Range(min, max);
     }
 
     /// <summary>

@@ -70,8 +70,7 @@ public class PersonPreviewer : MonoBehaviour
         defenceImage.fillAmount = ((float) visiblePerson.defence + visiblePerson.bonusDefence) / 99;
         smartsImage.fillAmount = ((float) visiblePerson.smarts + visiblePerson.bonusSmarts) / 99;
 
-        string bio = GenerateBio();
-        bioText.text = bio;
+        bioText.text = GenerateBio();
 
         // Each item gets its own display copy under itemPanel, tracked so the next call can
         // destroy it.

@@ -323,12 +323,11 @@ public class PlayFabFunctions : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns null when the key is missing, since TryGetValue overwrites record with null.
+    /// Returns null when the key is missing, since TryGetValue then sets record to null.
     /// </summary>
     string GrabUserDataFromPayload(string info)
     {
-        UserDataRecord record = new UserDataRecord();
-        firstInfo.UserData.TryGetValue(info, out record);
+        firstInfo.UserData.TryGetValue(info, out UserDataRecord record);
 
         return record != null ? record.Value : null;
     }

@@ -98,7 +98,7 @@ public class PlayerHandler : MonoBehaviour
     void SetCoreUI()
     {
         // maxXp must be nonzero or the fill becomes NaN or infinite.
-        xpImage.fillAmount = (float)xp / (float)maxXp;
+        xpImage.fillAmount = (float)xp / maxXp;
         xPText.text = xp + "/" + maxXp + "xp";
         nameText.text = playerFirstName + " " + playerLastName + "(" + playerNickname + ")";
         avatarImage.sprite = PlayerStats.avatar;
@@ -107,7 +107,7 @@ public class PlayerHandler : MonoBehaviour
         playedText.text = "Played: " + PlayerStats.matchesPlayed;
         ageText.text = "Age: " + PlayerStats.age;
         genderText.text = "Gender: " + PlayerStats.gender;
-        healthBar.fillAmount = (float)curHp / (float)maxHp;
+        healthBar.fillAmount = (float)curHp / maxHp;
         healthText.text = "HP: " + curHp + "/" + maxHp;
     }
 
